@@ -1,0 +1,17 @@
+using System;
+
+namespace VideoCapture
+{
+    /// <summary>
+    /// Carries the state value passed to the capture control callback.
+    /// </summary>
+    public class CapControlCallBackEventArgs : EventArgs
+    {
+        public readonly int State;
+
+        public CapControlCallBackEventArgs(int State)
+        {
+            this.State = State;
+        }
+    }
+}

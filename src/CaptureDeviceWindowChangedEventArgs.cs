@@ -1,0 +1,18 @@
+using System;
+using System.Drawing;
+
+namespace VideoCapture
+{
+    /// <summary>
+    /// Carries the size the capture window was just given.
+    /// </summary>
+    public class CaptureDeviceWindowChangedEventArgs : EventArgs
+    {
+        public readonly Size Size;
+
+        public CaptureDeviceWindowChangedEventArgs(Size Size)
+        {
+            this.Size = Size;
+        }
+    }
+}

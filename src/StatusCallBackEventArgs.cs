@@ -1,0 +1,24 @@
+using System;
+
+namespace VideoCapture
+{
+    /// <summary>
+    /// Carries the status text as raw ANSI bytes, the same text decoded to a string, and its status
+    /// code.
+    /// </summary>
+    public class StatusCallBackEventArgs : EventArgs
+    {
+        public readonly byte[] Message;
+
+        public readonly VideoCaptureDevice.StatusAndErrors ID;
+
+        public readonly string MessageString;
+
+        public StatusCallBackEventArgs(byte[] Message, VideoCaptureDevice.StatusAndErrors ID, string MessageString)
+        {
+            this.Message = Message;
+            this.ID = ID;
+            this.MessageString = MessageString;
+        }
+    }
+}
