@@ -3,7 +3,8 @@ using System;
 namespace VideoCapture
 {
     /// <summary>
-    /// Carries the state value passed to the capture control callback.
+    /// Carries the state value passed to the capture control callback. The state value is passed
+    /// through unchecked; no range is enforced here.
     /// </summary>
     public class CapControlCallBackEventArgs : EventArgs
     {

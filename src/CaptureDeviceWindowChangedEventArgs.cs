@@ -4,7 +4,8 @@ using System.Drawing;
 namespace VideoCapture
 {
     /// <summary>
-    /// Carries the size the capture window was just given.
+    /// Carries the size the capture window was just given. Size is a value type, so handlers get
+    /// their own copy.
     /// </summary>
     public class CaptureDeviceWindowChangedEventArgs : EventArgs
     {

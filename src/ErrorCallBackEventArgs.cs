@@ -4,7 +4,8 @@ namespace VideoCapture
 {
     /// <summary>
     /// Carries the error text as raw ANSI bytes, the same text decoded to a string, and its error
-    /// code.
+    /// code. Readonly fields are set once in the constructor; the byte array itself stays mutable,
+    /// so handlers share its contents.
     /// </summary>
     public class ErrorCallBackEventArgs : EventArgs
     {

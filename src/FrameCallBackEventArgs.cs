@@ -4,7 +4,8 @@ using System.Drawing;
 namespace VideoCapture
 {
     /// <summary>
-    /// Holds the copied raw pixel bytes and the decoded, flipped bitmap.
+    /// Holds the copied raw pixel bytes and the decoded, flipped bitmap. Both the raw bytes and the
+    /// bitmap are stored as given, with no copy or null check.
     /// </summary>
     public class FrameCallBackEventArgs : EventArgs
     {

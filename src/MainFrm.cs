@@ -670,6 +670,11 @@ namespace VideoCapture
 
         private void MainFrm_Resize(object sender, EventArgs e)
         {
+            // A form scaled inside InitializeComponent resizes before the device exists; that
+            // size is not the user's, so it is not saved either.
+            if (videoCaptureDevice == null)
+                return;
+
             // The capture window follows every resize. Only the size is limited to the normal
             // state.
             videoCaptureDevice.AdjustCaptureWindowSize();

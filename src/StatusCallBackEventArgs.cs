@@ -4,7 +4,8 @@ namespace VideoCapture
 {
     /// <summary>
     /// Carries the status text as raw ANSI bytes, the same text decoded to a string, and its status
-    /// code.
+    /// code. Same shape as the error arguments: raw bytes, a status code and its text, fixed after
+    /// construction.
     /// </summary>
     public class StatusCallBackEventArgs : EventArgs
     {

@@ -4,7 +4,8 @@ using System.Drawing;
 namespace VideoCapture
 {
     /// <summary>
-    /// Holds the copied raw streaming frame bytes and the decoded, flipped bitmap.
+    /// Holds the copied raw streaming frame bytes and the decoded, flipped bitmap. Stores the
+    /// arguments as passed; null bytes or bitmap reach handlers unchanged.
     /// </summary>
     public class VideoStreamCallBackEventArgs : EventArgs
     {
