@@ -368,8 +368,9 @@ namespace VideoCapture
 
         private void exitToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            // Exit closes the form, so MainFrm_FormClosed still frees the device.
-            Application.Exit();
+            // Closing the main form ends the program and raises FormClosed, which frees the
+            // device; Mono's Application.Exit disposes the form without raising FormClosed.
+            Close();
         }
 
         private void videoSourceToolStripMenuItem_Click(object sender, EventArgs e)

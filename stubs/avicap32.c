@@ -123,7 +123,7 @@ typedef struct {
     unsigned char palette[256][3];
 } Window;
 
-#define MAX_WINDOWS 16
+#define MAX_WINDOWS 256
 static Window windows[MAX_WINDOWS];
 
 static const char DriverName[] = "Synthetic Capture Device (stand-in)";
