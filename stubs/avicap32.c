@@ -353,7 +353,7 @@ static void advance(Window *w)
     limited = w->parms.fLimitEnabled && elapsed >= limit;
     if (limited)
         elapsed = limit;
-    while (w->capturing && (int64_t)w->frames * w->parms.dwRequestMicroSecPerFrame < elapsed) {
+    while (w->capturing && (int64_t)(w->frames + 1) * w->parms.dwRequestMicroSecPerFrame <= elapsed) {
         w->elapsedMS = (int)((int64_t)w->frames * w->parms.dwRequestMicroSecPerFrame / 1000);
         take_frame(w);
         w->frames++;
@@ -387,10 +387,10 @@ static void advance(Window *w)
         end_capture(w);
 }
 
-/* Ends a streaming capture; a capture to a file gets its audio, as silence, and is closed. */
+/* Ends a streaming capture with what advance has taken; a capture to a file gets its audio, as
+   silence, and is closed. */
 static void end_capture(Window *w)
 {
-    advance(w);
     w->capturing = 0;
     if (w->avi) {
         Avi *a = w->avi;
