@@ -73,15 +73,35 @@ namespace VideoCapture.Tests
         /// </summary>
         protected static void Answer<T>(Action<T> answer, string button = "okButton") where T : Form
         {
+            WhenShown(form => form is T, form =>
+            {
+                answer((T)form);
+                Control<Button>(form, button).PerformClick();
+            });
+        }
+
+        /// <summary>
+        /// Types the path into the file dialog with the given title, then presses Open.
+        /// </summary>
+        protected static void AnswerFileDialog(string title, string path)
+        {
+            WhenShown(form => form.Text == title, form =>
+            {
+                form.Controls.OfType<ComboBox>().Single(box => box.GetType() == typeof(ComboBox) && box.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+                form.Controls.OfType<Button>().Single(button => button.Text == "Open").PerformClick();
+            });
+        }
+
+        private static void WhenShown(Func<Form, bool> isDialog, Action<Form> answer)
+        {
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
             timer.Tick += (sender, e) =>
             {
-                T dialog = Application.OpenForms.OfType<T>().FirstOrDefault(form => form.Visible);
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(form => form.Visible && isDialog(form));
                 if (dialog == null)
                     return;
                 timer.Stop();
                 answer(dialog);
-                Control<Button>(dialog, button).PerformClick();
             };
             timer.Start();
         }
