@@ -2,8 +2,10 @@
  * A stand-in for the Video for Windows capture window (avicap32.dll's capCreateCaptureWindowA and
  * capGetDriverDescriptionA, and User32.dll's SendMessage and SetWindowPos as the WM_CAP_* messages
  * use them) and a synthetic capture device behind it. It draws no preview: its frames are pictures
- * computed from x, y and the frame number. The build compiles it into one library that Mono finds
- * under both DLL names, so both share this state.
+ * computed from x, y and the frame number. A streaming capture takes the frames and audio buffers
+ * that the time passed has brought whenever a message reaches its window, and calls the callbacks
+ * then, on the thread that sent it. The build compiles it into one library that Mono finds under
+ * both DLL names, so both share this state.
  *
  * Every structure crosses as VideoCaptureDevice.cs declares it, with 32-bit fields throughout.
  * What the program reads back through a 32-bit address field (frame and audio data) or walks by
