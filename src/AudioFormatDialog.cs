@@ -62,7 +62,7 @@ namespace VideoCapture
             this.bitsPerSampleComboBox.Items.AddRange(new object[] {
                 VideoCaptureDevice.BitsPerSample.Samples8Bits,
                 VideoCaptureDevice.BitsPerSample.Samples16Bits});
-            this.bitsPerSampleComboBox.Location = new Point(130, 12);
+            this.bitsPerSampleComboBox.Location = new Point(140, 12);
             this.bitsPerSampleComboBox.Name = "bitsPerSampleComboBox";
             this.bitsPerSampleComboBox.Size = new Size(120, 21);
             // 
@@ -79,7 +79,7 @@ namespace VideoCapture
             this.channelsComboBox.Items.AddRange(new object[] {
                 VideoCaptureDevice.WaveChannels.Mono,
                 VideoCaptureDevice.WaveChannels.Stereo});
-            this.channelsComboBox.Location = new Point(130, 39);
+            this.channelsComboBox.Location = new Point(140, 39);
             this.channelsComboBox.Name = "channelsComboBox";
             this.channelsComboBox.Size = new Size(120, 21);
             // 
@@ -97,7 +97,7 @@ namespace VideoCapture
                 11025,
                 22050,
                 44100});
-            this.samplesPerSecondComboBox.Location = new Point(130, 66);
+            this.samplesPerSecondComboBox.Location = new Point(140, 66);
             this.samplesPerSecondComboBox.Name = "samplesPerSecondComboBox";
             this.samplesPerSecondComboBox.Size = new Size(120, 21);
             // 
@@ -119,7 +119,7 @@ namespace VideoCapture
             // 
             this.AcceptButton = this.okButton;
             this.CancelButton = this.cancelButton;
-            this.ClientSize = new Size(262, 137);
+            this.ClientSize = new Size(272, 137);
             this.Controls.Add(this.bitsPerSampleLabel);
             this.Controls.Add(this.bitsPerSampleComboBox);
             this.Controls.Add(this.channelsLabel);
