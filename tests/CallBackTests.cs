@@ -35,19 +35,8 @@ namespace VideoCapture.Tests
             Assert.True(device.StartCapturingAudioVideoToMemory());
             // The stand-in takes what the time passed has brought at each message, as MainFrm's
             // status timer sends them.
-            Assert.True(UiPump(() => device.IsCaptureInProgress && until()));
+            Assert.True(Ui.Pump(() => device.IsCaptureInProgress && until(), 5000));
             Assert.True(device.StopCapturingAudioVideo());
-        }
-
-        private static bool UiPump(Func<bool> until)
-        {
-            DateTime end = DateTime.Now.AddSeconds(5);
-            while (!until() && DateTime.Now < end)
-            {
-                Application.DoEvents();
-                System.Threading.Thread.Sleep(10);
-            }
-            return until();
         }
 
         [Fact]

@@ -55,7 +55,7 @@ namespace VideoCapture.Tests
         /// <summary>
         /// Runs the message loop until the condition holds or the time is up.
         /// </summary>
-        protected static bool Pump(Func<bool> until, int milliseconds)
+        internal static bool Pump(Func<bool> until, int milliseconds)
         {
             DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
             while (DateTime.Now < end)
