@@ -456,6 +456,7 @@ namespace VideoCapture
             videoCaptureDevice.SetPreviewMode(previewToolStripMenuItem.Checked);
 
             Settings.Preview = previewToolStripMenuItem.Checked;
+            Settings.Overlay = overlayToolStripMenuItem.Checked;
         }
 
         private void overlayToolStripMenuItem_Click(object sender, EventArgs e)
@@ -476,6 +477,7 @@ namespace VideoCapture
             videoCaptureDevice.SetOverlayMode(overlayToolStripMenuItem.Checked);
 
             Settings.Overlay = overlayToolStripMenuItem.Checked;
+            Settings.Preview = previewToolStripMenuItem.Checked;
         }
 
         /// <summary>

@@ -108,6 +108,7 @@ namespace VideoCapture.Tests
         public void SettingsComeBackAtTheNextStart()
         {
             Start();
+            Click("overlay");
             Click("preview");
             Click("stretch");
             Click("alwaysOnTop");
@@ -121,6 +122,7 @@ namespace VideoCapture.Tests
             Assert.Equal(new Point(30, 40), mainFrm.Location);
             Assert.Equal(new Size(500, 450), mainFrm.Size);
             Assert.True(Item("preview").Checked && Device.IsNowPreviewingVideo);
+            Assert.False(Item("overlay").Checked || Device.IsNowOverlayingVideo);
             Assert.True(Item("stretch").Checked && Device.IsStretchingPreviewToCaptureWindow);
             Assert.True(Item("alwaysOnTop").Checked && mainFrm.TopMost);
             Assert.True(Item("captureAudio").Checked && Device.CaptureAudio);
