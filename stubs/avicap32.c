@@ -141,6 +141,18 @@ static void *low_alloc(size_t size)
     return p == MAP_FAILED ? NULL : p;
 }
 
+/* A buffer below 2 GB of at least the needed size: the one given, or a larger one in its place. */
+static unsigned char *low_buffer(unsigned char *buffer, size_t *size, size_t needed)
+{
+    if (*size < needed) {
+        if (buffer)
+            munmap(buffer, *size);
+        *size = needed;
+        buffer = low_alloc(needed);
+    }
+    return buffer;
+}
+
 static Window *window_of(intptr_t hwnd)
 {
     if (hwnd < 1 || hwnd > MAX_WINDOWS || !windows[hwnd - 1].used)
@@ -173,12 +185,7 @@ static void take_frame(Window *w)
     BITMAPINFOHEADER *f = &w->format;
     int stride = stride_of(f), n = w->frameNumber++;
 
-    if (w->frameSize < (size_t)f->biSizeImage) {
-        if (w->frame)
-            munmap(w->frame, w->frameSize);
-        w->frameSize = f->biSizeImage;
-        w->frame = low_alloc(w->frameSize);
-    }
+    w->frame = low_buffer(w->frame, &w->frameSize, f->biSizeImage);
     memset(w->frame, 0, f->biSizeImage);
     for (int row = 0; row < f->biHeight; row++) {
         int y = f->biHeight - 1 - row;
@@ -321,12 +328,7 @@ static int audio_buffer_bytes(Window *w)
 
 static void fill_audio_buffer(Window *w, int bytes)
 {
-    if (w->audioSize < (size_t)bytes) {
-        if (w->audio)
-            munmap(w->audio, w->audioSize);
-        w->audioSize = bytes;
-        w->audio = low_alloc(bytes);
-    }
+    w->audio = low_buffer(w->audio, &w->audioSize, bytes);
     memset(w->audio, w->wave.wBitsPerSample == 8 ? 0x80 : 0, bytes); /* silence */
 }
 
