@@ -1872,6 +1872,12 @@ namespace VideoCapture
         [DllImport("User32.dll", EntryPoint = "SendMessage")]
         private static extern bool SendMessage(nint hWnd, int wMsg, int wParam, ref POINTAPI lParam);
         /// <summary>
+        /// The same entry point for the messages whose result is a number, such as a size in bytes,
+        /// rather than success or failure.
+        /// </summary>
+        [DllImport("User32.dll", EntryPoint = "SendMessage")]
+        private static extern int SendMessageForValue(nint hWnd, int wMsg, short wParam, int lParam);
+        /// <summary>
         /// A delegate passed as lParam is marshalled as a function pointer, and a null delegate as
         /// zero, which clears the callback.
         /// </summary>
@@ -1962,14 +1968,14 @@ namespace VideoCapture
             return SendMessage(this.videoCaptureDeviceWindow, WM_CAP_FILE_ALLOCATE, 0, dwSize);
         }
 
-        public bool GetAudioFormatSize()
+        public int GetAudioFormatSize()
         {
-            return SendMessage(this.videoCaptureDeviceWindow, WM_CAP_GET_AUDIOFORMAT, 0, 0);
+            return SendMessageForValue(this.videoCaptureDeviceWindow, WM_CAP_GET_AUDIOFORMAT, 0, 0);
         }
 
-        public bool GetVideoFormatSize()
+        public int GetVideoFormatSize()
         {
-            return SendMessage(this.videoCaptureDeviceWindow, WM_CAP_GET_VIDEOFORMAT, 0, 0);
+            return SendMessageForValue(this.videoCaptureDeviceWindow, WM_CAP_GET_VIDEOFORMAT, 0, 0);
         }
 
         public bool SetOverlayMode(bool f)
@@ -2130,9 +2136,9 @@ namespace VideoCapture
             return SendMessage(this.videoCaptureDeviceWindow, WM_CAP_FILE_SAVEDIB, 0, byteArray);
         }
 
-        public bool RetrievesUserData()
+        public int RetrievesUserData()
         {
-            return SendMessage(this.videoCaptureDeviceWindow, WM_CAP_GET_USER_DATA, 0, 0);
+            return SendMessageForValue(this.videoCaptureDeviceWindow, WM_CAP_GET_USER_DATA, 0, 0);
         }
 
         public bool SetUserData(int lUser)

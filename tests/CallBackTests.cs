@@ -9,7 +9,8 @@ using Xunit;
 namespace VideoCapture.Tests
 {
     /// <summary>
-    /// The device's events, on a control of its own, created and connected as MainFrm does it.
+    /// The device's events and the numbers it reads back, on a control of its own, created and
+    /// connected as MainFrm does it.
     /// </summary>
     public class CallBackTests : IDisposable
     {
@@ -109,6 +110,16 @@ namespace VideoCapture.Tests
             Assert.Equal(new[] { VideoCaptureDevice.StatusAndErrors.IDS_CAP_CANTOPEN, VideoCaptureDevice.StatusAndErrors.IDS_CAP_FILE_OPEN_ERROR }, errors.Select(e => e.ID).ToArray());
             Assert.All(errors, e => Assert.Contains(dib, e.MessageString));
             Assert.False(device.IsCaptureInProgress);
+        }
+
+        [Fact]
+        public void FormatSizesAndUserDataComeBackAsNumbers()
+        {
+            device.SetUserData(1234);
+
+            Assert.Equal(18, device.GetAudioFormatSize());
+            Assert.Equal(40, device.GetVideoFormatSize());
+            Assert.Equal(1234, device.RetrievesUserData());
         }
     }
 }
