@@ -305,9 +305,6 @@ namespace VideoCapture
             captureFramesToAVIFileToolStripMenuItem.Enabled = true;
             captureSingleFrameToClipboardToolStripMenuItem.Enabled = true;
             captureSingleFrameToDIBFileToolStripMenuItem.Enabled = true;
-
-            // Now it can reuse starting time.
-            alreadyCaptureTime = false;
         }
 
         private void setCaptureFileToolStripMenuItem_Click(object sender, EventArgs e)
@@ -562,6 +559,8 @@ namespace VideoCapture
                 // The out arguments write the fields directly, so the next timer tick uses the new
                 // start time.
                 dialog.GetData(out useCaptureStartTime, out captureStartTime);
+                // Now the new start time can start a capture again.
+                alreadyCaptureTime = false;
 
                 Settings.UseCaptureStartTime = useCaptureStartTime;
                 Settings.CaptureStartTime = captureStartTime;
@@ -740,8 +739,7 @@ namespace VideoCapture
                 recordingToolStripStatusLabel.Text = "Not recording";
                 recordingToolStripStatusLabel.Image = Properties.Resources.ledgray;
                 // This runs on every tick while no capture is running. It re-enables the menus
-                // after a capture ends by time limit or by the device, not only after Stop. It
-                // also clears alreadyCaptureTime each time.
+                // after a capture ends by time limit or by the device, not only after Stop.
                 EnableOrDisableAfterStop();
             }
             if (videoCaptureDevice.IsNowPreviewingVideo)

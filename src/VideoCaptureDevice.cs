@@ -1255,8 +1255,9 @@ namespace VideoCapture
             }
             set
             {
-                // Allocates unmanaged memory for the chunk text and keeps only its address,
-                // truncated to 32 bits.
+                // Frees the previous text, then allocates unmanaged memory for the new one and keeps
+                // only its address, truncated to 32 bits.
+                Marshal.FreeHGlobal(new IntPtr(capInfoChunk.lpData));
                 capInfoChunk.lpData = (int)Marshal.StringToHGlobalAnsi(value);
                 // Length counts characters, which equals the ANSI byte count only for single-byte
                 // text.
@@ -2364,6 +2365,10 @@ namespace VideoCapture
 	                // VideoHeader name.
 	                FrameCallBackEventArgs e = new FrameCallBackEventArgs(frameBuffer, bitmapObject);
 	                this.FrameArrived(this, e);
+	            }
+	            else
+	            {
+	                bitmapObject.Dispose();
 	            }
             }
             // Counts every callback, so after int.MaxValue frames it wraps to negative and the
