@@ -2411,6 +2411,10 @@ namespace VideoCapture
 	                VideoStreamCallBackEventArgs e = new VideoStreamCallBackEventArgs(frameBuffer, bitmapObject);
 	                this.VideoStreamArrived(this, e);
 	            }
+	            else
+	            {
+	                bitmapObject.Dispose();
+	            }
 	         }
              localVideoStreamCallBackCounter++;
         }
