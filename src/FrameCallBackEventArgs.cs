@@ -9,13 +9,13 @@ namespace VideoCapture
     /// </summary>
     public class FrameCallBackEventArgs : EventArgs
     {
-        public readonly byte[] VideoHeader;
+        public readonly byte[] FrameBuffer;
 
         public readonly Bitmap Frame;
 
-        public FrameCallBackEventArgs(byte[] VideoHeader, Bitmap Frame)
+        public FrameCallBackEventArgs(byte[] FrameBuffer, Bitmap Frame)
         {
-            this.VideoHeader = VideoHeader;
+            this.FrameBuffer = FrameBuffer;
             this.Frame = Frame;
         }
     }

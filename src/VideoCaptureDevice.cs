@@ -2361,8 +2361,6 @@ namespace VideoCapture
 
 	            if(this.FrameArrived != null)
 	            {
-	                // The event receives the raw pixel bytes, not the video header, despite the
-	                // VideoHeader name.
 	                FrameCallBackEventArgs e = new FrameCallBackEventArgs(frameBuffer, bitmapObject);
 	                this.FrameArrived(this, e);
 	            }

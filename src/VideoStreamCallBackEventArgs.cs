@@ -9,13 +9,13 @@ namespace VideoCapture
     /// </summary>
     public class VideoStreamCallBackEventArgs : EventArgs
     {
-        public readonly byte[] VideoHeader;
+        public readonly byte[] FrameBuffer;
 
         public readonly Bitmap Frame;
 
-        public VideoStreamCallBackEventArgs(byte[] VideoHeader, Bitmap Frame)
+        public VideoStreamCallBackEventArgs(byte[] FrameBuffer, Bitmap Frame)
         {
-            this.VideoHeader = VideoHeader;
+            this.FrameBuffer = FrameBuffer;
             this.Frame = Frame;
         }
     }

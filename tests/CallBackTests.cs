@@ -62,7 +62,7 @@ namespace VideoCapture.Tests
         public void StreamsArriveDuringCaptureToMemory()
         {
             List<byte[]> video = new List<byte[]>(), sound = new List<byte[]>();
-            device.VideoStreamArrived += (sender, e) => video.Add(e.VideoHeader);
+            device.VideoStreamArrived += (sender, e) => video.Add(e.FrameBuffer);
             device.WaveStreamArrived += (sender, e) => sound.Add(e.SoundSample);
             device.CaptureAudio = true;
             Assert.True(device.BeginVideoStreamCallBack());
